@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Concerto.Tests
+{
+    /// <summary>Helpers that drive the program's forms and controls as a user would.</summary>
+    static class Ui
+    {
+        const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+        public static T Get<T>(object o, string name)
+        {
+            for (Type t = o as Type ?? o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, All);
+                if (f != null) return (T)f.GetValue(o is Type ? null : o);
+            }
+            throw new MissingFieldException(name);
+        }
+
+        public static object Call(object o, string name, params object[] args)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                MethodInfo m = t.GetMethod(name, All);
+                if (m != null) return m.Invoke(o, args);
+            }
+            throw new MissingMethodException(name);
+        }
+
+        /// <summary>Runs the action and answers each modal dialog it opens; returns their messages.</summary>
+        public static List<string> Answer(Action action, DialogResult answer = DialogResult.OK, Action<Form> before = null)
+        {
+            var seen = new List<string>();
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms)
+                {
+                    if (!f.Modal || f.Tag != null) continue;
+                    FieldInfo msg = f.GetType().GetField("msgbox_text", All);
+                    seen.Add(msg != null ? (string)msg.GetValue(f) : f.Text);
+                    f.Tag = answer;
+                    if (msg == null && before != null) before(f);
+                    f.DialogResult = answer;
+                    break;
+                }
+            };
+            timer.Start();
+            try { action(); }
+            finally { timer.Dispose(); }
+            return seen;
+        }
+
+        /// <summary>Shows the control on a form, as a program hosts it.</summary>
+        public static Form Host(Control c)
+        {
+            var form = new Form { ClientSize = new Size(Math.Max(200, c.Right + 10), Math.Max(200, c.Bottom + 10)) };
+            form.Controls.Add(c);
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        public static Color Pixel(Image image)
+        {
+            return ((Bitmap)image).GetPixel(image.Width / 2, image.Height / 2);
+        }
+    }
+}
