@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -35,7 +36,7 @@ namespace Concerto.Tests
         }
 
         /// <summary>Runs the action and answers each modal dialog it opens; returns their messages.</summary>
-        public static List<string> Answer(Action action, DialogResult answer = DialogResult.OK, Action<Form> before = null)
+        public static List<string> Answer(Action action, DialogResult answer = DialogResult.OK, Action<Form> act = null)
         {
             var seen = new List<string>();
             var timer = new Timer { Interval = 50 };
@@ -47,8 +48,8 @@ namespace Concerto.Tests
                     FieldInfo msg = f.GetType().GetField("msgbox_text", All);
                     seen.Add(msg != null ? (string)msg.GetValue(f) : f.Text);
                     f.Tag = answer;
-                    if (msg == null && before != null) before(f);
-                    f.DialogResult = answer;
+                    if (msg == null && act != null) act(f);
+                    else f.DialogResult = answer;
                     break;
                 }
             };
@@ -58,14 +59,39 @@ namespace Concerto.Tests
             return seen;
         }
 
+        /// <summary>Types the file name into a file dialog and presses its Save or Open button.</summary>
+        public static Action<Form> FileDialog(string fileName)
+        {
+            return f =>
+            {
+                Control label = f.Controls.Cast<Control>().First(c => c.Text == "File name:");
+                f.Controls.OfType<ComboBox>().OrderBy(c => Math.Abs(c.Top - label.Top)).First().Text = fileName;
+                f.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+            };
+        }
+
         /// <summary>Shows the control on a form, as a program hosts it.</summary>
         public static Form Host(Control c)
         {
             var form = new Form { ClientSize = new Size(Math.Max(200, c.Right + 10), Math.Max(200, c.Bottom + 10)) };
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             form.Controls.Add(c);
             form.Show();
             Application.DoEvents();
             return form;
+        }
+
+        /// <summary>Runs the message loop until the condition holds or the time is up.</summary>
+        public static bool Pump(Func<bool> until, int milliseconds = 5000)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!until())
+            {
+                if (clock.ElapsedMilliseconds > milliseconds) return false;
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            return true;
         }
 
         public static Color Pixel(Image image)

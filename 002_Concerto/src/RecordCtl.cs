@@ -32,6 +32,7 @@ namespace Concerto
         }
         private long soloBeginRecTicks = -1;
         private RecordFinishedDialog m_rfd = new RecordFinishedDialog();
+        public static readonly string takeFolder = Path.Combine(Path.GetTempPath(), "SmartSoloist");
         
         public RecordCtl()
         {
@@ -115,7 +116,7 @@ namespace Concerto
             ((WaveIn)m_waveIn).DeviceNumber = deviceNumber;
             m_waveIn.WaveFormat = new WaveFormat(44100, 2);
 
-            string folder = Path.Combine(Path.GetTempPath(), "SmartSoloist");
+            string folder = takeFolder;
             Directory.CreateDirectory(folder);
             string fileName = "m.temp";
             bool repeat = true;
@@ -361,7 +362,7 @@ namespace Concerto
         }
         private void btnPlay_Click(object sender, EventArgs e)
         {
-            wmp.URL = Path.Combine(Path.Combine(Path.GetTempPath(), "Solo"), "Solo.wav");
+            wmp.URL = Path.Combine(RecordCtl.takeFolder, "m.temp");
             ProgressTimer.Start();
         }
         void ProgressLoop(object sender, EventArgs e)
