@@ -23,7 +23,7 @@ namespace Concerto {
 
         public bool Deactivate(string cid) {
             Dictionary<string, string> qpars = new Dictionary<string, string>();
-            qpars.Add("cmd", "activate");
+            qpars.Add("cmd", "deactivate");
             qpars.Add("clientid", cid);
             return MakeSynchronousCall(qpars);
         }

@@ -121,8 +121,8 @@ namespace Concerto
 		/// </summary>
 		private void deleteRedundantFiles(string target, bool recover)
 		{
-			string dir = target.Substring(0, target.LastIndexOf("\\") + 1);
-			string name = target.Substring(target.LastIndexOf("\\") + 1, target.LastIndexOf(".") - target.LastIndexOf("\\"));
+			string dir = Path.GetDirectoryName(target) + Path.DirectorySeparatorChar;
+			string name = Path.GetFileNameWithoutExtension(target) + ".";
 			string[] fs = Directory.GetFiles(dir, name + "*");
 			foreach (string i in fs)
 			{

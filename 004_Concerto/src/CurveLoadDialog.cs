@@ -179,7 +179,7 @@ namespace Concerto
         private string toShortFileName(string path)
         {
             int id = path.LastIndexOf("\\");            
-            path = path.Substring(id + 1, path.Length - id - 1);
+            path = System.IO.Path.GetFileName(path);
             id = path.LastIndexOf(".");
             path = path.Substring(0, id);
             return path;            
@@ -422,7 +422,7 @@ namespace Concerto
 		        // open multiple files
 		        foreach(string s in importFileDialog.FileNames){
 			        
-			        string shortFilename = s.Substring(s.LastIndexOf("\\")+1, s.Length-s.LastIndexOf("\\")-1);
+			        string shortFilename = System.IO.Path.GetFileName(s);
                     int n = this.getNBar(s);
 
                     // Only curves with the same bar count as this dialog's nbar are imported.
