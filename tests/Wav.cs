@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using NAudio.Wave;
 
@@ -32,6 +33,33 @@ namespace Concerto.Tests
             var s = new short[frames * 2];
             for (int i = 0; i < s.Length; i++) s[i] = (short)(start + i);
             return s;
+        }
+
+        public static short[] Sine(double seconds, double freq, double amplitude)
+        {
+            var s = new short[(int)(seconds * 44100) * 2];
+            for (int i = 0; i < s.Length; i++)
+                s[i] = (short)(amplitude * Math.Sin(2 * Math.PI * freq * (i / 2) / 44100));
+            return s;
+        }
+
+        /// <summary>A beat map: beats per bar and unit, then count beats, audible as the pattern says.</summary>
+        public static string Beats(double bpm, int count, string audible = "1", string signature = "4 4")
+        {
+            string map = signature + "\n";
+            for (int i = 0; i < count; i++)
+                map += (i * 60 / bpm).ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + audible[i % audible.Length] + "\n";
+            return map;
+        }
+
+        /// <summary>A track folder with its WAV and beat map.</summary>
+        public static string Track(string name, short[] samples, string beats)
+        {
+            string folder = Temp(name);
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            Write(Path.Combine(folder, name + ".wav"), samples);
+            File.WriteAllText(Path.Combine(folder, name + ".bmap"), beats);
+            return folder;
         }
 
         public static string Temp(string name)

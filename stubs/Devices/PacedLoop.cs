@@ -1,5 +1,5 @@
-// Stand-in helper for the sound-device stand-ins: a thread that runs one buffer's work each
-// buffer period, paced in real time as a sound card would ask for it, then its clean-up; the
+// Stand-in helper for the sound-device stand-ins: a thread that runs one buffer's work at the end
+// of each buffer period, paced in real time as a sound card asks for it, then its clean-up; the
 // microphone they read, the WAV file named by CONCERTO_MIC_WAV (silence when unset or past its
 // end); and the 44-byte WAV header.
 using System;
@@ -22,9 +22,9 @@ namespace Stubs
                 Stopwatch clock = Stopwatch.StartNew();
                 for (long n = 1; !m_stop; n++)
                 {
-                    buffer();
                     int wait = (int)(n * bufferSeconds * 1000 - clock.ElapsedMilliseconds);
                     if (wait > 0) Thread.Sleep(wait);
+                    if (!m_stop) buffer();
                 }
                 if (stopped != null) stopped();
             });
