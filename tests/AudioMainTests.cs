@@ -13,14 +13,6 @@ namespace Concerto.Tests
     {
         const int B = 2048;
 
-        static string Out(string name)
-        {
-            string file = Wav.Temp(name);
-            File.Delete(file);
-            Environment.SetEnvironmentVariable("CONCERTO_OUT_WAV", file);
-            return file;
-        }
-
         static AudioMain Open(params string[] tracks)
         {
             var m = new AudioMain(B);
@@ -67,14 +59,14 @@ namespace Concerto.Tests
             Assert.Single(m.getPlaybackDeviceList());
             Assert.Single(m.getRecordingDeviceList());
 
-            string o = Out("play.wav");
+            string o = Wav.Device("play.wav");
             PlayToEnd(m, m.Play);
             // Two buffers of silence come first, then the music at the default 0.9.
             short[] played = Wav.Read(o);
             Assert.All(played.Take(2 * B * 2), v => Assert.Equal(0, v));
             AssertPlays(played, 2 * B, music, 0, 0.9);
 
-            o = Out("from.wav");
+            o = Wav.Device("from.wav");
             m.setVolume(0.5f);
             PlayToEnd(m, () => m.PlayFrom(0.5f));
             AssertPlays(Wav.Read(o), 2 * B, music, 22050 / 512 * 512, 0.45);
@@ -84,7 +76,7 @@ namespace Concerto.Tests
         public void PausesResumesSeeksAndStops()
         {
             var m = Open(Wav.Track("Pause", Wav.Sine(2.0, 440, 8000), Wav.Beats(120, 4)));
-            string o = Out("pause.wav");
+            string o = Wav.Device("pause.wav");
             m.Play();
             Assert.True(Ui.Pump(() => m.pv.playCnt > 4 * B));
             m.Pause();
@@ -118,7 +110,7 @@ namespace Concerto.Tests
         {
             var m = Open(Wav.Track("Tempo", Wav.Sine(1.0, 441, 8000), Wav.Beats(240, 4)));
             m.setCRate(0.5);
-            string o = Out("tempo.wav");
+            string o = Wav.Device("tempo.wav");
             m.Play();
             Assert.True(Ui.Pump(() => m.pv.playCnt > 14000));
             m.Pause();
@@ -169,7 +161,7 @@ namespace Concerto.Tests
             var m = Open(Wav.Track("Metro", new short[2 * 44100 * 2], Wav.Beats(120, 4, "1101")));
             m.metro.Enabled = true;
             m.prepareBars = 1;
-            string o = Out("metro.wav");
+            string o = Wav.Device("metro.wav");
             PlayToEnd(m, m.Play);
             List<int> onsets = Onsets(Wav.Read(o));
             // Four clicks count in, then beats 0, 0.5 and 1.5 of the music click; beat 1.0 is silent.
@@ -192,7 +184,7 @@ namespace Concerto.Tests
             m.recBufferUpdated += (s, e) => buffers++;
             m.to_mic_record();
             m.toRenderAudioIntoFile(o);
-            string device = Out("render.wav");
+            string device = Wav.Device("render.wav");
             PlayToEnd(m, m.Play);
             Environment.SetEnvironmentVariable("CONCERTO_MIC_WAV", null);
 
@@ -286,9 +278,7 @@ namespace Concerto.Tests
         [Fact]
         public void ResampleProgressOnlyMovesForwardAndTheEndDisguisesAndCleansUp()
         {
-            string folder = Wav.Temp("progress");
-            if (Directory.Exists(folder)) Directory.Delete(folder, true);
-            Directory.CreateDirectory(folder);
+            string folder = Wav.Folder("progress");
             Func<string, string> file = n => Path.Combine(folder, n);
             var psi = new[] { "p1", "p2" }.Select(n => new ProcessStartInfo("true", "in " + file(n + ".442") + " 440 442") { UseShellExecute = false }).ToArray();
             var form = new ResampleForm();
@@ -318,9 +308,7 @@ namespace Concerto.Tests
         [Fact]
         public void CleanUpKeepsTheTrackFilesAndTheKeptTuning()
         {
-            string folder = Wav.Temp("cleanup");
-            if (Directory.Exists(folder)) Directory.Delete(folder, true);
-            Directory.CreateDirectory(folder);
+            string folder = Wav.Folder("cleanup");
             foreach (string n in new[] { "song.wav", "song.bmap", "song.bpm", "song.bm", "song.bp", "song.442", "song.430", "song.442.temp", "song.ud", "song.txt", "other.430" })
                 File.WriteAllText(Path.Combine(folder, n), "");
             var form = new ResampleForm();

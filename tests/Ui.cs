@@ -39,6 +39,7 @@ namespace Concerto.Tests
         public static List<string> Answer(Action action, DialogResult answer = DialogResult.OK, Action<Form> act = null)
         {
             var seen = new List<string>();
+            Exception failure = null;
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
@@ -48,7 +49,13 @@ namespace Concerto.Tests
                     FieldInfo msg = f.GetType().GetField("msgbox_text", All);
                     seen.Add(msg != null ? (string)msg.GetValue(f) : f.Text);
                     f.Tag = answer;
-                    if (msg == null && act != null) act(f);
+                    // Posted, so that dialogs the act opens in turn get their ticks too.
+                    if (msg == null && act != null)
+                        f.BeginInvoke(new Action(() =>
+                        {
+                            try { act(f); }
+                            catch (Exception ex) { failure = ex; f.Close(); }
+                        }));
                     else f.DialogResult = answer;
                     break;
                 }
@@ -56,6 +63,7 @@ namespace Concerto.Tests
             timer.Start();
             try { action(); }
             finally { timer.Dispose(); }
+            if (failure != null) throw failure;
             return seen;
         }
 

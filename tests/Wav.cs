@@ -55,10 +55,27 @@ namespace Concerto.Tests
         /// <summary>A track folder with its WAV and beat map.</summary>
         public static string Track(string name, short[] samples, string beats)
         {
-            string folder = Temp(name);
-            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            string folder = Folder(name);
             Write(Path.Combine(folder, name + ".wav"), samples);
             File.WriteAllText(Path.Combine(folder, name + ".bmap"), beats);
+            return folder;
+        }
+
+        /// <summary>Points the output device stand-in at a new file.</summary>
+        public static string Device(string name)
+        {
+            string file = Temp(name);
+            File.Delete(file);
+            Environment.SetEnvironmentVariable("CONCERTO_OUT_WAV", file);
+            return file;
+        }
+
+        /// <summary>A clean folder for a test.</summary>
+        public static string Folder(string name)
+        {
+            string folder = Temp(name);
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            Directory.CreateDirectory(folder);
             return folder;
         }
 
