@@ -40,15 +40,15 @@ namespace Concerto.Tests
         {
             var seen = new List<string>();
             Exception failure = null;
+            var answered = new HashSet<Form>();
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms)
                 {
-                    if (!f.Modal || f.Tag != null) continue;
+                    if (!f.Modal || !answered.Add(f)) continue;
                     FieldInfo msg = f.GetType().GetField("msgbox_text", All);
                     seen.Add(msg != null ? (string)msg.GetValue(f) : f.Text);
-                    f.Tag = answer;
                     // Posted, so that dialogs the act opens in turn get their ticks too.
                     if (msg == null && act != null)
                         f.BeginInvoke(new Action(() =>
