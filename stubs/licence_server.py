@@ -14,6 +14,7 @@ class Refuse(BaseHTTPRequestHandler):
         body = b'Refused'
         self.send_response(200)
         self.send_header('Content-Length', str(len(body)))
+        self.send_header('Connection', 'close')
         self.end_headers()
         self.wfile.write(body)
 

@@ -50,13 +50,13 @@ namespace Concerto.Tests
                     FieldInfo msg = f.GetType().GetField("msgbox_text", All);
                     seen.Add(msg != null ? (string)msg.GetValue(f) : f.Text);
                     // Posted, so that dialogs the act opens in turn get their ticks too.
-                    if (msg == null && act != null)
+                    if (msg != null || act == null) f.DialogResult = answer;
+                    else if (!f.IsDisposed)
                         f.BeginInvoke(new Action(() =>
                         {
                             try { act(f); }
                             catch (Exception ex) { failure = ex; f.Close(); }
                         }));
-                    else f.DialogResult = answer;
                     break;
                 }
             };

@@ -47,6 +47,7 @@ namespace Concerto {
             req.Method = "GET"; //POST or GET
             WebResponse resp = req.GetResponse();
             string stat = new StreamReader(resp.GetResponseStream()).ReadToEnd();
+            resp.Close();
             if (stat.Contains("Success"))
                 return true;
             return false;

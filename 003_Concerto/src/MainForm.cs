@@ -42,7 +42,7 @@ namespace Concerto
                 using (ResampleForm form = new ResampleForm())
                 {
                     form.setFreq(m_freq, freq);
-                    form.setSystemFolder(Application.StartupPath + Path.DirectorySeparatorChar);
+                    form.setSystemFolder(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + Path.DirectorySeparatorChar);
                     form.setProcess(psi);
                     if (form.ShowDialog(this) != DialogResult.OK)
                     {
