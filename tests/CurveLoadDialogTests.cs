@@ -101,6 +101,11 @@ namespace Concerto.Tests
                 Ui.Call(box, "OnLeave", EventArgs.Empty);
                 Click(list, Row(list, "a"), 1);
                 Assert.Equal(new[] { "", "2", "5" }, Numbers(list, "a", "b", "c"));
+                // Scrolling the list ends an edit too.
+                Click(list, Row(list, "c"), 2);
+                Assert.True(box.Visible);
+                Ui.Call(list, "WndProc", Message.Create(list.Handle, 0x020A, (IntPtr)(-120 << 16), IntPtr.Zero));
+                Assert.False(box.Visible);
                 Ui.Get<Button>(dialog, "okButton").PerformClick();
             });
             Assert.Equal(DialogResult.OK, result);
