@@ -11,7 +11,7 @@ namespace Concerto
     /// </summary>
     public class AudioTrack : SimpleAudioTrack
     {
-        public const string resamplerName = "Resampler.exe";
+        private const string resamplerName = "Resampler.exe";
         private const int defaultFreq = 440;
 
         public int tpcnt;
