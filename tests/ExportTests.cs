@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -92,8 +93,13 @@ namespace Concerto.Tests
                 Assert.Equal(c != 'a', key.Handled);
             }
 
-            // Mono has no shell to open a folder with: Process.Start(folder) throws there.
-            Ui.Get<CheckBox>(form, "openFileLocationCheckBox").Checked = false;
+            // A recording xdg-open, first on PATH, notes the folder it is handed.
+            string bin = Wav.Folder("bin"), opened = Wav.Temp("opened.txt"), path = Environment.GetEnvironmentVariable("PATH");
+            File.Delete(opened);
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" > " + opened + ".part && mv " + opened + ".part " + opened + "\n");
+            Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            Assert.True(Ui.Get<CheckBox>(form, "openFileLocationCheckBox").Checked);
             DialogResult result = DialogResult.None;
             var seen = Ui.Answer(() => result = form.ShowDialog(), DialogResult.OK, f =>
             {
@@ -110,6 +116,9 @@ namespace Concerto.Tests
             Assert.Contains("Recording export completed.", seen);
             Assert.Equal(other, Ui.Get<TextBox>(form, "dirBox").Text);
             Assert.Equal(3 * 2048 * 2, Wav.Read(Path.Combine(other, "Song-recording-3.wav")).Length);
+            Assert.True(Ui.Pump(() => File.Exists(opened)));
+            Assert.Equal(other + "\n", File.ReadAllText(opened));
+            Environment.SetEnvironmentVariable("PATH", path);
 
             form = new RecordFileExportForm();
             form.setConfig(folder, "Song");

@@ -75,7 +75,9 @@ namespace Concerto
                 MessageBox.Show("Recording export completed.", "Message",
                     MessageBoxButtons.OK, MessageBoxIcon.Information);
             // The folder is opened whether or not the completion message was shown.
-            if (this.openFileLocationCheckBox.Checked) Process.Start(mySaveDir);
+            if (this.openFileLocationCheckBox.Checked)
+                if (Environment.OSVersion.Platform == PlatformID.Unix) Process.Start("xdg-open", mySaveDir);
+                else Process.Start(mySaveDir);
             DialogResult = DialogResult.OK;
             this.Close();
         }
