@@ -15,7 +15,15 @@ namespace Concerto.Tests
     {
         static void Press(Control owner, string button, Action<Form> act = null)
         {
-            Ui.Answer(Ui.Get<Button>(owner, button).PerformClick, DialogResult.OK, act);
+            Opens(Ui.Get<Button>(owner, button).PerformClick, act);
+        }
+
+        /// <summary>Runs the action; given an act, fails unless a dialog opened and the act ran on it.</summary>
+        static void Opens(Action action, Action<Form> act)
+        {
+            bool ran = false;
+            Ui.Answer(action, DialogResult.OK, act == null ? null : (Action<Form>)(f => { ran = true; act(f); }));
+            Assert.True(act == null || ran);
         }
 
         [Fact]
@@ -106,7 +114,7 @@ namespace Concerto.Tests
             });
 
             // Re-tuning runs the converter, then the track plays from its copy at that tuning.
-            Ui.Answer(() => Ui.Get<NumericUpDown>(form, "tuningBox").Value = 442, DialogResult.OK, f => Assert.IsType<ResampleForm>(f));
+            Opens(() => Ui.Get<NumericUpDown>(form, "tuningBox").Value = 442, f => Assert.IsType<ResampleForm>(f));
             Assert.True(File.Exists(Path.Combine(first, "First.442")));
             Assert.Equal((int)(44100 * 440 / 442.0), audio.SoundLength);
             Press(top, "nextMovButton", f => Assert.IsType<ResampleForm>(f));
