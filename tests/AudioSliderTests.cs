@@ -68,8 +68,12 @@ namespace Concerto.Tests
                 Assert.Equal(20, slider.Value);
                 slider.Maximum = 200;
                 Assert.Equal(20, slider.Value);
-                Assert.Equal(90 - (int)(20f / 220 * 90), knob.Top);
+                Assert.Equal(90 - (int)(40f / 220 * 90), knob.Top);
                 slider.Minimum = 30;
+                Assert.Equal(30, slider.Value);
+                Assert.Equal(90, knob.Top);
+                // Dragged to the bottom, the knob reads back the minimum.
+                Mouse(knob, "OnMouseMove", 15 + 500);
                 Assert.Equal(30, slider.Value);
             }
         }

@@ -341,7 +341,7 @@ namespace Concerto
 
             // Pixels between ticks, where the inner division is integer. With Height 120, knob 30,
             // range 0..100 and frequency 5 this is 90 / 20 = 4.5. TickFrequency must not be zero.
-            float difference = 1.0f * (this.Height - this.sliderBtn.Height) / ((Math.Abs(_minValue) + Math.Abs(_maxValue)) / _tickFrequency);
+            float difference = 1.0f * (this.Height - this.sliderBtn.Height) / ((_maxValue - _minValue) / _tickFrequency);
 
             // Starting at the knob's half height lines the first tick up with the knob centre at
             // the top. The last tick, at 15 + 90 = 105, matches it at the bottom.
@@ -389,6 +389,8 @@ namespace Concerto
                     }
                 }
             }
+            tickPen.Dispose();
+            tickPenBold.Dispose();
         }
 
         #endregion
@@ -407,6 +409,7 @@ namespace Concerto
             _startDragPoint.X = e.X;
             _startDragPoint.Y = e.Y;
             // The pressed image is shown for as long as the drag lasts.
+            this.sliderBtn.Image.Dispose();
             this.sliderBtn.Image = global::AudioSlider.Properties.Resources.slider_button_r;
         }
 
@@ -445,6 +448,7 @@ namespace Concerto
         {
             _dragModeEnabled = false;
             // Restore the idle image and end the drag.
+            this.sliderBtn.Image.Dispose();
             this.sliderBtn.Image = global::AudioSlider.Properties.Resources.slider_button_g;
         }
         #endregion
@@ -480,14 +484,12 @@ namespace Concerto
         /// </summary>
         private void MoveSlider()
         {
-            // The span is taken as |max| + |min|, which equals max - min only when min <= 0 <=
-            // max.
-            int ticks = Math.Abs(_maxValue) + Math.Abs(_minValue);
+            int ticks = _maxValue - _minValue;
 
-            float percentPos = (float)_value / (float)ticks;
+            float percentPos = (float)(_value - _minValue) / (float)ticks;
 
-            // Value 0 sits at the bottom. With Height 120, knob 30, span 100 and value 25, the
-            // travel is 90 and Top = 90 - (int)22.5 = 68.
+            // The minimum sits at the bottom. With Height 120, knob 30, range 0..100 and value 25,
+            // the travel is 90 and Top = 90 - (int)22.5 = 68.
             this.sliderBtn.Location = new Point(
                 this.sliderBtn.Location.X,
                 this.Height - this.sliderBtn.Height - (int)(percentPos * (this.Height - this.sliderBtn.Height)));
@@ -502,11 +504,11 @@ namespace Concerto
 
             // Inverse of MoveSlider(): Top 68 of 90 px travel with span 100 gives 75.56, and
             // Convert.ToInt32 rounds that to 76 instead of truncating.
-            int deltaValue = Convert.ToInt32((float)this.sliderBtn.Top / (float)(delta) * (Math.Abs(_maxValue) + Math.Abs(_minValue)));
+            int deltaValue = Convert.ToInt32((float)this.sliderBtn.Top / (float)(delta) * (_maxValue - _minValue));
 
-            // With max >= 0 the value counts down from max as the knob moves down. The example
-            // above reads back 100 - 76 = 24.
-            this._value = (_maxValue >= 0) ? _maxValue - deltaValue : _maxValue + deltaValue;
+            // The value counts down from max as the knob moves down. The example above reads back
+            // 100 - 76 = 24.
+            this._value = _maxValue - deltaValue;
 
             // The field is written directly, skipping the Value bounds check. The event is raised
             // on every drag step whether or not the number changed. Only this path raises
