@@ -24,6 +24,8 @@ namespace Concerto.Tests
             Curve(folder, "c", 8);
             File.WriteAllText(Path.Combine(folder, "broken.cv"), "bad\nx y\n");
             File.WriteAllText(Path.Combine(folder, "short.cv"), "no bars\n");
+            File.WriteAllText(Path.Combine(folder, "onenumber.cv"), "one number\n8\n");
+            File.WriteAllText(Path.Combine(folder, "fewlines.cv"), "few lines\n8 2\n0 4 100 120\n");
             return folder + "/";
         }
 
@@ -204,6 +206,12 @@ namespace Concerto.Tests
             q.moveLine(3f, 10f, 2, 5);
             Assert.Equal(3, q.cnt);
             Assert.Equal(new[] { 100f, 110f, 110f, 100f }, new[] { q.pCurveValEnd[0], q.pCurveValSt[1], q.pCurveValEnd[1], q.pCurveValSt[2] });
+            // A position on the end bound lies outside the stretch: nothing is raised.
+            q = new PercentageCurve();
+            q.init(8);
+            q.moveLine(5f, 10f, 2, 5);
+            Assert.Equal(3, q.cnt);
+            Assert.Equal(new[] { 100f, 100f }, new[] { q.pCurveValSt[2], q.pCurveValEnd[2] });
         }
     }
 }

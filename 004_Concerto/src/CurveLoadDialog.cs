@@ -233,6 +233,11 @@ namespace Concerto
                 strIn.Close();
                 return false;
             }
+            catch (System.Exception)
+            {
+                strIn.Close();
+                return false;
+            }
             return true;
         }
         /// <summary>

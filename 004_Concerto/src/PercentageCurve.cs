@@ -238,15 +238,15 @@ namespace Concerto
 			r = pCurveEnd[i];
 			
 			// After a cut, the search runs again so only the part inside dStart..dEnd is raised by
-			// v.
+			// v. Where no cut is made, the segment lies outside and is left alone.
 			if(l < dStart){
-				cutLine(dStart);
-				moveLine(pos, v, dStart, dEnd);
+				if(cutLine(dStart))
+					moveLine(pos, v, dStart, dEnd);
 				return;
 			}
 			if(r > dEnd){
-				cutLine(dEnd);
-				moveLine(pos, v, dStart, dEnd);
+				if(cutLine(dEnd))
+					moveLine(pos, v, dStart, dEnd);
 				return;
 			}
 			
