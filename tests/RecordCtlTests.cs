@@ -57,7 +57,12 @@ namespace Concerto.Tests
                 int finished = 0;
                 ctl.recordFinished += (s, e) => finished++;
                 ctl.ToggleRecord();
+                // Saving off pauses the writing; the device goes on.
+                ctl.Saving = true;
+                ctl.Saving = false;
+                Assert.False(ctl.Saving);
                 Ui.Pump(() => false, 250);
+                Assert.True(ctl.Recording);
                 ctl.ToggleRecord();
                 Assert.True(Ui.Pump(() => Ui.Get<object>(ctl, "m_writer") == null));
                 Ui.Pump(() => false, 200);

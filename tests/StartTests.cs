@@ -92,6 +92,11 @@ namespace Concerto.Tests
             Assert.True(Wav.Read(Path.Combine(RecordCtl.takeFolder, "o.temp")).Length > 0);
             Assert.True(Wav.Read(Path.Combine(RecordCtl.takeFolder, "m.temp")).Length > 0);
             Environment.SetEnvironmentVariable("CONCERTO_MIC_WAV", null);
+            // While another reader holds the take, Record says so and starts nothing.
+            using (var held = new FileStream(Path.Combine(RecordCtl.takeFolder, "m.temp"), FileMode.Open, FileAccess.Read, FileShare.None))
+            using (new System.Threading.Timer(s => held.Dispose(), null, 3000, Timeout.Infinite))
+                Assert.StartsWith("A problem was encountered during recording", Assert.Single(Ui.Answer(Ui.Get<Button>(form, "recordButton").PerformClick)));
+            Assert.False(record.Recording);
 
             Press(form, "exportButton", f =>
             {

@@ -48,10 +48,10 @@ namespace Concerto
             get { return m_saving; }
             set 
             { 
-                // Setting true only starts writing to the open device. Setting false stops the
-                // device entirely, not just the writing.
+                // Setting true starts writing to the open device and false pauses the writing; the
+                // device keeps running.
                 if (value) startRecording();
-                else stopRecording();
+                else pauseRecording();
             }
         }
         public bool Recording
@@ -87,11 +87,13 @@ namespace Concerto
         }
         void pLeft_Paint(object sender, PaintEventArgs e)
         {
-            e.Graphics.FillRectangle(new SolidBrush(m_lvlColor), m_lvlLeft);
+            using (SolidBrush brush = new SolidBrush(m_lvlColor))
+                e.Graphics.FillRectangle(brush, m_lvlLeft);
         }
         void pRight_Paint(object sender, PaintEventArgs e)
         {
-            e.Graphics.FillRectangle(new SolidBrush(m_lvlColor), m_lvlRight);
+            using (SolidBrush brush = new SolidBrush(m_lvlColor))
+                e.Graphics.FillRectangle(brush, m_lvlRight);
         }
 
         public bool isRecordMode()
@@ -120,7 +122,9 @@ namespace Concerto
             Directory.CreateDirectory(folder);
             string fileName = "m.temp";
             bool repeat = true;
-            // Retries until the writer opens the fixed temp file. Every take overwrites m.temp.
+            int tries = 0;
+            // Retries for a second while the fixed temp file is locked, then gives up with the
+            // error. Every take overwrites m.temp.
             while (repeat)
             {
                 try
@@ -130,7 +134,11 @@ namespace Concerto
                         m_waveIn.WaveFormat);
                     repeat = false;
                 }
-                catch { continue; }
+                catch
+                {
+                    if (++tries == 10) throw;
+                    System.Threading.Thread.Sleep(100);
+                }
             }
 
             m_waveIn.RecordingStopped += new EventHandler<StoppedEventArgs>(OnRecordingStopped);
@@ -291,6 +299,7 @@ namespace Concerto
             {
                 components.Dispose();
             }
+            if (disposing) Cleanup();
             base.Dispose(disposing);
         }
 
@@ -422,6 +431,7 @@ namespace Concerto
         }
         private void Cleanup()
         {
+            ProgressTimer.Stop();
             wmp.controls.stop();
             wmp.close();
             wmp = null;

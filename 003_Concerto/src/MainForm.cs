@@ -118,7 +118,15 @@ namespace Concerto
         private void recordButton_Click(object sender, EventArgs e)
         {
             if (recordCtl1.Recording) return;
-            recordCtl1.ToggleRecord();
+            try
+            {
+                recordCtl1.ToggleRecord();
+            }
+            catch (IOException ex)
+            {
+                MessageBox.Show("A problem was encountered during recording " + ex.Message);
+                return;
+            }
             recordCtl1.Saving = true;
             m_audio.toRenderAudioIntoFile(Path.Combine(RecordCtl.takeFolder, "o.temp"));
             m_audio.Play();
