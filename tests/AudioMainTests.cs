@@ -20,12 +20,16 @@ namespace Concerto.Tests
             return m;
         }
 
+        /// <summary>At the end of the music the device stops by itself and says so.</summary>
         static void PlayToEnd(AudioMain m, Action play)
         {
+            bool stopped = false;
+            EventHandler done = (s, e) => stopped = true;
+            m.playbackStopped += done;
             play();
-            Assert.True(Ui.Pump(() => m.pv.playCnt >= m.SoundLength, 10000));
+            Assert.True(Ui.Pump(() => stopped, 10000));
+            m.playbackStopped -= done;
             Thread.Sleep(150);
-            m.Stop();
         }
 
         /// <summary>The output holds the music from frame from on, at the gain, after the first window.</summary>
@@ -70,6 +74,14 @@ namespace Concerto.Tests
             m.setVolume(0.5f);
             PlayToEnd(m, () => m.PlayFrom(0.5f));
             AssertPlays(Wav.Read(o), 2 * B, music, 22050 / 512 * 512, 0.45);
+
+            // Clicks over loud music are clipped, not wrapped round.
+            m = Open(Wav.Track("Loud", Wav.Sine(0.5, 440, 30000), Wav.Beats(240, 2)));
+            m.metro.Enabled = true;
+            o = Wav.Device("loud.wav");
+            PlayToEnd(m, m.Play);
+            short[] loud = Wav.Read(o);
+            Assert.DoesNotContain(Enumerable.Range(1, loud.Length - 1), i => Math.Abs(loud[i] - loud[i - 1]) > 40000);
         }
 
         [Fact]
@@ -153,6 +165,10 @@ namespace Concerto.Tests
             Assert.Equal(3, m.beatCnt);
             Assert.Equal(2.5, m.playBeat, 2);
             Assert.Equal(m.playBeat + 1200.0 * B / 44100 / 60, m.nextPlayBeat, 4);
+            // After the last beat mark every beat has passed.
+            m.Seek(1.5f);
+            m.initPlayBeat();
+            Assert.Equal(4, m.beatCnt);
         }
 
         [Fact]
@@ -162,7 +178,12 @@ namespace Concerto.Tests
             m.metro.Enabled = true;
             m.prepareBars = 1;
             string o = Wav.Device("metro.wav");
+            string render = Path.Combine(Wav.Folder("countin"), "o.temp");
+            m.to_mic_record();
+            m.toRenderAudioIntoFile(render);
             PlayToEnd(m, m.Play);
+            // The microphone is written beside the orchestra from the end of the count-in on.
+            Assert.True(Wav.Read(render.Replace("o.temp", "m.temp")).Length > 44100 * 2);
             List<int> onsets = Onsets(Wav.Read(o));
             // Four clicks count in, then beats 0, 0.5 and 1.5 of the music click; beat 1.0 is silent.
             Assert.Equal(7, onsets.Count);
@@ -268,9 +289,18 @@ namespace Concerto.Tests
         [Fact]
         public void ClosingTheResampleFormEarlyKillsAndKeepsTheOriginals()
         {
-            string a = Wav.Track("TuneLong", new short[44100 * 2 * 60], Wav.Beats(120, 2));
-            ProcessStartInfo[] psi = new AudioMain(B).getResampleProcess(new[] { a }, new[] { 1.0 }, 1, 442);
-            Assert.Equal(DialogResult.Cancel, Resample(psi, form => form.Close()));
+            string a = Wav.Track("TuneLong", new short[44100 * 2 * 60], Wav.Beats(120, 2)), broken = Wav.Folder("TuneBroken");
+            File.WriteAllText(Path.Combine(broken, "TuneBroken.wav"), "not a wav");
+            ProcessStartInfo[] psi = new AudioMain(B).getResampleProcess(new[] { broken, a }, new[] { 1.0, 1.0 }, 2, 442);
+            Process[] started = null;
+            Assert.Equal(DialogResult.Cancel, Resample(psi, form =>
+            {
+                // The converter of the broken track has failed already when the form closes.
+                started = Ui.Get<System.Collections.ArrayList>(form, "processesBuffer").Cast<Process>().ToArray();
+                Assert.True(Ui.Pump(() => started[0].HasExited));
+                form.Close();
+            }));
+            Assert.True(started[1].WaitForExit(5000));
             Thread.Sleep(300);
             Assert.Equal(new[] { "TuneLong.bmap", "TuneLong.wav" }, Files(a));
         }

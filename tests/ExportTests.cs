@@ -57,6 +57,17 @@ namespace Concerto.Tests
         }
 
         [Fact]
+        public void MixesAMonoOrchestraIntoStereoAndClipsLoudSums()
+        {
+            var mixer = new RecordExportMixer();
+            mixer.setSource(Wav.Write(Wav.Temp("loudsolo.wav"), new short[] { 30000, 30000, -30000, -30000 }),
+                Wav.Write(Wav.Temp("monoorc.wav"), new short[] { 30000, -30000 }, channels: 1));
+            short[] mix = Export(mixer);
+            Assert.Equal(2048 * 2, mix.Length);
+            Assert.Equal(new short[] { 32767, 32767, -32768, -32768, 0, 0 }, mix.Take(6));
+        }
+
+        [Fact]
         public void PlaysTheMixUntilTheOrchestraEnds()
         {
             var mixer = Mixer();

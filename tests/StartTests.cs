@@ -119,7 +119,7 @@ namespace Concerto.Tests
             });
 
             // Re-tuning runs the converter, then the track plays from its copy at that tuning.
-            Opens(() => Ui.Get<NumericUpDown>(form, "tuningBox").Value = 442, f => Assert.IsType<ResampleForm>(f));
+            Opens(() => { Ui.Get<NumericUpDown>(form, "tuningBox").Value = 442; Application.DoEvents(); }, f => Assert.IsType<ResampleForm>(f));
             Assert.True(File.Exists(Path.Combine(first, "First.442")));
             Assert.Equal((int)(44100 * 440 / 442.0), audio.SoundLength);
             Press(top, "nextMovButton", f => Assert.IsType<ResampleForm>(f));

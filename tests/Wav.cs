@@ -4,13 +4,13 @@ using NAudio.Wave;
 
 namespace Concerto.Tests
 {
-    /// <summary>16-bit stereo WAV files for the tests.</summary>
+    /// <summary>16-bit WAV files for the tests, stereo unless told otherwise.</summary>
     static class Wav
     {
-        public static string Write(string path, short[] samples, int rate = 44100)
+        public static string Write(string path, short[] samples, int rate = 44100, int channels = 2)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            using (var w = new WaveFileWriter(path, new WaveFormat(rate, 16, 2)))
+            using (var w = new WaveFileWriter(path, new WaveFormat(rate, 16, channels)))
                 w.WriteSamples(samples, 0, samples.Length);
             return path;
         }

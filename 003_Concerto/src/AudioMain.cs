@@ -240,7 +240,7 @@ namespace Concerto
             double playTime = 1.0*playStart / SampleRate;
             double bpm = src.getBPM(playTime);
             double d = 60.0 * ts / bpm * prepareBars / pv.c_rate;
-			double fd = BufferSize / 44100.0;
+			double fd = 1.0 * BufferSize / SampleRate;
 			prepareMetroPos = -prepareBars * ts;
 			prepareSilence = (int)Math.Ceiling( d/fd );
 			fillSilence = nFillSilence;	// to avoid breaks when startup
@@ -252,8 +252,12 @@ namespace Concerto
 		}
 		
 		void EndPrepare() {
-			if (toStartRecording)
+			if (toStartRecording) {
 				StartRecording(recFilename);
+				if(isMicRecording) {
+					StartMicRecording(recFilename);
+				}
+			}
 			
 			playCnt = playStart;	// this is done so beat tracking works
 			prepareBars = 0;
@@ -405,7 +409,14 @@ namespace Concerto
 			}
 			
 			if(pvocEnable) {		
-				if( !RealTimeProcessAdvance() ) return;
+				if( !RealTimeProcessAdvance() ) {
+					Stop();
+					// Callback
+					if( playbackStopped != null ) {
+						playbackStopped( new object(), new EventArgs() );
+					}
+					return;
+				}
 			}
 			else {
 				if( !RealTimeProcess() ) { Stop(); return; } 
@@ -550,7 +561,7 @@ namespace Concerto
 				beatCnt++;
 
 			playTime = 1.0f * pv.playCnt / SampleRate;
-			if( beatCnt != 0 ) {
+			if( beatCnt != 0 && beatCnt != src.tpcnt ) {
 				playBeat = (float)((playTime-src.timePath[beatCnt-1]+0.0001)/(src.timePath[beatCnt]-src.timePath[beatCnt-1]) + beatCnt-1 );
 			}
 			calNextBeat();
@@ -777,10 +788,10 @@ namespace Concerto
 				m_PlayBufferNoMetro[(i-offset)*strip+2]= converted[0];
 				m_PlayBufferNoMetro[(i-offset)*strip+3]= converted[1];
 				
-				converted = BitConverter.GetBytes( (short)(metro.Enabled ? (left[i%pv.mSize]+mleft[i%pv.mSize]) * leftVol : left[i%pv.mSize] * leftVol) );
+				converted = BitConverter.GetBytes( (short)Math.Max(-32768, Math.Min(32767, metro.Enabled ? (left[i%pv.mSize]+mleft[i%pv.mSize]) * leftVol : left[i%pv.mSize] * leftVol)) );
 				m_PlayBuffer[(i-offset)*strip]= converted[0];
 				m_PlayBuffer[(i-offset)*strip+1]= converted[1];
-				converted = BitConverter.GetBytes( (short)(metro.Enabled ? (right[i%pv.mSize]+mright[i%pv.mSize]) * rightVol : right[i%pv.mSize] * rightVol) );
+				converted = BitConverter.GetBytes( (short)Math.Max(-32768, Math.Min(32767, metro.Enabled ? (right[i%pv.mSize]+mright[i%pv.mSize]) * rightVol : right[i%pv.mSize] * rightVol)) );
 				m_PlayBuffer[(i-offset)*strip+2]= converted[0];
 				m_PlayBuffer[(i-offset)*strip+3]= converted[1];
 			}

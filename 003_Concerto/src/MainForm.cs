@@ -95,7 +95,7 @@ namespace Concerto
         private void tuningBox_ValueChanged(object sender, EventArgs e)
         {
             if ((int)tuningBox.Value != m_freq)
-                loadTrack(m_track);
+                BeginInvoke(new Action(() => loadTrack(m_track)));
         }
 
         private void playButton_Click(object sender, EventArgs e)

@@ -51,11 +51,11 @@ namespace Concerto
             solo.Preload(solo_name, false);
             orc.Preload(orc_name, true);
             isLoaded = true;
-            // The output format is taken from the orchestra track only, and the solo track is
-            // mixed frame by frame against it.
+            // The rate is taken from the orchestra track only, and the solo track is mixed frame
+            // by frame against it into 16-bit stereo.
             SampleRate = orc.SampleRate;
-            Channels = orc.Channels;
-            Resolution = orc.Resolution;
+            Channels = 2;
+            Resolution = 16;
             Duration = orc.Duration;
             SoundLength = orc.SoundLength;
         }
@@ -261,11 +261,12 @@ namespace Concerto
             if (!orc.LoadBuffer(playCnt)) return -1;
             for (i = 0; i < BufferSize; i++)
             {
-                // With default volumes, solo 10000 plus orchestra 20000 gives 0.9 * 30000 = 27000.
-                tmp = BitConverter.GetBytes((short)(solo.wave_l[i] * vol_l * soloVolume + orc.wave_l[i] * vol_l * orcVolume));
+                // With default volumes, solo 10000 plus orchestra 20000 gives 0.9 * 30000 = 27000;
+                // sums beyond the 16-bit range are clipped.
+                tmp = BitConverter.GetBytes((short)Math.Max(-32768, Math.Min(32767, solo.wave_l[i] * vol_l * soloVolume + orc.wave_l[i] * vol_l * orcVolume)));
                 m_PlayBuffer[i * sampleSize] = tmp[0];
                 m_PlayBuffer[i * sampleSize + 1] = tmp[1];
-                tmp = BitConverter.GetBytes((short)(solo.wave_r[i] * vol_r * soloVolume + orc.wave_r[i] * vol_r * orcVolume));
+                tmp = BitConverter.GetBytes((short)Math.Max(-32768, Math.Min(32767, solo.wave_r[i] * vol_r * soloVolume + orc.wave_r[i] * vol_r * orcVolume)));
                 m_PlayBuffer[i * sampleSize + 2] = tmp[0];
                 m_PlayBuffer[i * sampleSize + 3] = tmp[1];
             }

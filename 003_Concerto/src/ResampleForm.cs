@@ -107,7 +107,8 @@ namespace Concerto
 		{
 			for (int k = 0; k < processesBuffer.Count; k++)
 			{
-				((Process) processesBuffer[k]).Kill();
+				if (!((Process) processesBuffer[k]).HasExited)
+					((Process) processesBuffer[k]).Kill();
 			}
 			// Removal keeps the original-rate files.
 			for (int k = 0; k < infos.Length; k++) deleteRedundantFiles(audioFilename[k], true);
