@@ -203,7 +203,7 @@ namespace Concerto.Tests
         }
 
         [Fact]
-        public void GlobalMouseHandlerReportsLeftPressesAndSwallowsOneWhenFlagged()
+        public void GlobalMouseHandlerReportsLeftPressesAndSwallowsOneWhenAsked()
         {
             var handler = new GlobalMouseHandler();
             int presses = 0;
@@ -213,9 +213,9 @@ namespace Concerto.Tests
             Assert.False(handler.PreFilterMessage(ref down));
             Assert.False(handler.PreFilterMessage(ref move));
             Assert.Equal(1, presses);
-            handler.flag = true;
+            handler.swallowNext = true;
             Assert.True(handler.PreFilterMessage(ref down));
-            Assert.False(handler.flag);
+            Assert.False(handler.swallowNext);
             Assert.False(handler.PreFilterMessage(ref down));
             Assert.Equal(3, presses);
         }

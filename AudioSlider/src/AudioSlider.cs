@@ -484,9 +484,9 @@ namespace Concerto
         /// </summary>
         private void MoveSlider()
         {
-            int ticks = _maxValue - _minValue;
+            int span = _maxValue - _minValue;
 
-            float percentPos = (float)(_value - _minValue) / (float)ticks;
+            float percentPos = (float)(_value - _minValue) / span;
 
             // The minimum sits at the bottom. With Height 120, knob 30, range 0..100 and value 25,
             // the travel is 90 and Top = 90 - (int)22.5 = 68.
@@ -500,11 +500,11 @@ namespace Concerto
         /// </summary>
         private void CalculateSliderValue()
         {
-            int delta = this.Height - this.sliderBtn.Height;
+            int travel = this.Height - this.sliderBtn.Height;
 
             // Inverse of MoveSlider(): Top 68 of 90 px travel with span 100 gives 75.56, and
             // Convert.ToInt32 rounds that to 76 instead of truncating.
-            int deltaValue = Convert.ToInt32((float)this.sliderBtn.Top / (float)(delta) * (_maxValue - _minValue));
+            int deltaValue = Convert.ToInt32((float)this.sliderBtn.Top / travel * (_maxValue - _minValue));
 
             // The value counts down from max as the knob moves down. The example above reads back
             // 100 - 76 = 24.

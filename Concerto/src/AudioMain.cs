@@ -745,8 +745,8 @@ namespace Concerto
 		private void fillSilenceBuffer( double[] mleft, double[] mright) 
 		{
 			int i;
-			int bytePerByte = Resolution/8;
-			int strip = bytePerByte * Channels;
+			int bytesPerSample = Resolution/8;
+			int strip = bytesPerSample * Channels;
 			
             byte[] converted = new byte[2];
 			
@@ -771,8 +771,8 @@ namespace Concerto
 		private int fillBuffer( double[] left, double[] right, double[] mleft, double[] mright, int offset)
 		{
 			int i;
-			int bytePerByte = Resolution/8;
-			int strip = bytePerByte * Channels;
+			int bytesPerSample = Resolution/8;
+			int strip = bytesPerSample * Channels;
 			
             byte[] converted = new byte[2];
 

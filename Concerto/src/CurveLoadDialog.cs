@@ -156,9 +156,9 @@ namespace Concerto
                 tempoMapCtl1.setActiveCurve(-1);
             }
         }
-        private void addItem(bool flag, string id, string title, string desc, string date, string hid) {
+        private void addItem(bool check, string id, string title, string desc, string date, string hid) {
             ListViewItem newItem = new ListViewItem();
-            csListView1.AddCheckedSubItem(newItem, flag);
+            csListView1.AddCheckedSubItem(newItem, check);
             newItem.SubItems.Add(id);      
             newItem.SubItems.Add(title);
             newItem.SubItems.Add(desc);    
@@ -333,7 +333,7 @@ namespace Concerto
             // check if all curves were labeled 
 
             int i, j;
-            bool flag = false;
+            bool anyChecked = false;
 
             for (i = 0; i < csListView1.Items.Count; i++) {
                 if (csListView1.Items[i].SubItems[1].Text.Equals("b")) {
@@ -357,11 +357,11 @@ namespace Concerto
                             }
                         }                        
                     }
-                    flag = true;                    
+                    anyChecked = true;                    
                 }
             }
 
-            if (!flag) {                
+            if (!anyChecked) {                
                 MessageBox.Show("Please check the curves to load.", "Information",
                                 MessageBoxButtons.OK, MessageBoxIcon.Information);
                 DialogResult = DialogResult.None;
@@ -388,8 +388,8 @@ namespace Concerto
         }
         private void deleteButton_Click(object sender, EventArgs e) {
 
-            DialogResult flag = MessageBox.Show("Are you sure?", "Delete", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-            if (flag == DialogResult.No) {
+            DialogResult answer = MessageBox.Show("Are you sure?", "Delete", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+            if (answer == DialogResult.No) {
                 // Restores the selection and focus the message box took, so the row stays active.
                 csListView1.Items[lastSelectedItem].Selected = true;
                 csListView1.Select();
@@ -421,7 +421,7 @@ namespace Concerto
         }
         private void importBtn_Click(object sender, EventArgs e)
         {
-            bool flag = false;
+            bool copied = false;
 
 	        if(importFileDialog.ShowDialog() == DialogResult.OK){
 		        // open multiple files
@@ -441,7 +441,7 @@ namespace Concerto
                             // path is joined by plain concatenation, so it must end with a
                             // backslash. Copy doesn't overwrite, so an existing name lands in the
                             // catch.
-                            System.IO.File.Copy(s, path + shortFilename); flag = true;
+                            System.IO.File.Copy(s, path + shortFilename); copied = true;
                         }
                         catch {
                             MessageBox.Show("Ignore " + shortFilename + ", filename conflict! ", "Warning",
@@ -450,7 +450,7 @@ namespace Concerto
                     }
 		        }                	           
                 // Reloads only when at least one file was copied.
-                if (flag) this.loadFileList(); // refresh
+                if (copied) this.loadFileList(); // refresh
 	        }            
         }
         private void csListView1_ItemSelectionChanged(object sender, ListViewItemSelectionChangedEventArgs e)

@@ -9,7 +9,7 @@ namespace Concerto
 
         
         public event EventHandler LMouseDown; 
-        public bool flag = false; 
+        public bool swallowNext = false; 
         private bool NCLButtonDown = false;
 
         public bool PreFilterMessage(ref Message m)
@@ -21,10 +21,10 @@ namespace Concerto
                     // Fires before the swallow check, so swallowed presses still notify.
                     LMouseDown(new object(), new EventArgs());
                 }
-                if (flag)
+                if (swallowNext)
                 {
                     // One-shot: returning true keeps this press from its control.
-                    flag = false;
+                    swallowNext = false;
                     return true;
                 }
 

@@ -225,13 +225,13 @@ namespace Concerto
             fs.Close();
             fs = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Write);
             bw = new System.IO.BinaryWriter(fs);
-            long sl = fs.Length;
+            long len = fs.Length;
             fs.Seek(4, System.IO.SeekOrigin.Begin);
             // RIFF size = file length - 8, and data size = length - 44. A 1000044-byte file gives
             // 1000036 and 1000000.
-            bw.Write((int)(sl - 8));
+            bw.Write((int)(len - 8));
             fs.Seek(40, System.IO.SeekOrigin.Begin);
-            bw.Write((int)(sl - 44));
+            bw.Write((int)(len - 44));
             bw.Close();
             fs.Close();
             fs = null;

@@ -124,25 +124,25 @@ namespace Concerto
 		{
 			string dir = Path.GetDirectoryName(target) + Path.DirectorySeparatorChar;
 			string name = Path.GetFileNameWithoutExtension(target) + ".";
-			string[] fs = Directory.GetFiles(dir, name + "*");
-			foreach (string i in fs)
+			string[] files = Directory.GetFiles(dir, name + "*");
+			foreach (string file in files)
 			{
-                if (i.Contains(".") && i.LastIndexOf(".") >= i.LastIndexOf("\\"))
+                if (file.Contains(".") && file.LastIndexOf(".") >= file.LastIndexOf("\\"))
                 {
-                    string suffix = i.Substring(i.LastIndexOf(".") + 1, i.Length - i.LastIndexOf(".") - 1);
+                    string suffix = file.Substring(file.LastIndexOf(".") + 1, file.Length - file.LastIndexOf(".") - 1);
                     if (suffix.Equals("wav") || suffix.Equals("bpm") || suffix.Equals("bmap") || suffix.Equals("bm") || suffix.Equals("bp")) continue;
                     try
                     {
                         if (suffix.Equals("temp") || suffix.Equals("ud"))
                         {
-                            File.Delete(i);
+                            File.Delete(file);
                             continue;
                         }
                         int frq = int.Parse(suffix);
                         if (!recover && frq != freq)
-                            File.Delete(i);
+                            File.Delete(file);
                         if (recover && frq != ofreq)
-                            File.Delete(i);
+                            File.Delete(file);
                     }
                     catch
                     {
@@ -153,7 +153,7 @@ namespace Concerto
                             try
                             {
                                 Thread.Sleep(100);
-                                File.Delete(i);
+                                File.Delete(file);
                                 break;
                             }
                             catch { }
@@ -202,8 +202,8 @@ namespace Concerto
 		private void checkProgressTimer_Tick(object sender, EventArgs e)
 		{
 			///檢查progress
-			long gsecs = 0;
-			long secs = 0;
+			long cur_sum = 0;
+			long total_sum = 0;
 			bool allDone = true;
 			int index;
 			for (index = 0; index < infos.Length; index++)
@@ -211,7 +211,7 @@ namespace Concerto
 				if (done[index])continue;
 				
 				long cur_sec;
-				long w;
+				long total_sec;
 				string buff;
 				try
 				{
@@ -221,7 +221,7 @@ namespace Concerto
 
 						string[] s = buff.Split(" ".ToCharArray());
 						cur_sec = long.Parse(s[0]);
-						w = long.Parse(s[1]);
+						total_sec = long.Parse(s[1]);
 				}
 				catch (Exception)
 				{
@@ -230,7 +230,7 @@ namespace Concerto
 					return;
 				}
 				//判斷是否有Done
-				if (cur_sec >= w)
+				if (cur_sec >= total_sec)
 				{
 					try
 					{
@@ -255,15 +255,15 @@ namespace Concerto
 				}
 				// Files already done are skipped, so their numbers leave the totals and the
 				// percentage can drop.
-				gsecs += cur_sec;
-				secs += w;
+				cur_sum += cur_sec;
+				total_sum += total_sec;
 			}
 			int percent;
 			// 30 of 120 and 60 of 120 give 90 * 100 / 240 = 37. A total of 0 yields 100, so there
 			// is no division by zero.
-			if (gsecs >= secs) percent = 100;
-			else if (gsecs < 0) percent = 0;
-			else percent = (int) (gsecs * 100 / secs);
+			if (cur_sum >= total_sum) percent = 100;
+			else if (cur_sum < 0) percent = 0;
+			else percent = (int) (cur_sum * 100 / total_sum);
 			// The bar only moves forward.
 			if (progressBar1.Value < percent)
 				progressBar1.Value = percent;

@@ -76,9 +76,9 @@ namespace TopPanelCtl
         /// <summary>
         /// The designer starts with fullscreencrop1, which matches false.
         /// </summary>
-        public void setFullscreen(Boolean flag)
+        public void setFullscreen(Boolean fullscreen)
         {
-            if (flag)
+            if (fullscreen)
             {
                 stretchButton.Image = global::TopPanelCtl.Properties.Resources.fullscreencrop2;
             }
