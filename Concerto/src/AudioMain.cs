@@ -452,9 +452,9 @@ namespace Concerto
 			mfs = new FileStream(micFilename, FileMode.Create, FileAccess.Write);
 			BinaryWriter w = new BinaryWriter(mfs);
 			w.Write( new char[]{'R','I','F','F'} );	// 	<00> 'RIFF'
-			w.Write( (int)0  );						// <04> Size (filled when stop)
+			w.Write( 0 );							// <04> Size (filled when stop)
 			w.Write( new char[] { 'W','A','V','E','f','m','t',' '} );	// <08> - <23'WAVEfmt '> Header
-			w.Write( (int)16 );							//<16-19>
+			w.Write( 16 );							//<16-19>
 			w.Write((short)1);							//<20-21>
 			w.Write((short)Channels);					//<22-23>
 			w.Write(SampleRate);						//<24-27>
@@ -463,7 +463,7 @@ namespace Concerto
 			w.Write((short)Resolution);					//<34-35>
 			
 			w.Write( new char[]{'d','a','t','a'} );		//<36-39> 
-			w.Write( (int)0 );							//<40-43>
+			w.Write( 0 );							//<40-43>
 			
 			w.Close();
 			mfs.Close();
@@ -478,9 +478,9 @@ namespace Concerto
 			fs = new FileStream(recFilename, FileMode.Create, FileAccess.Write);
 			BinaryWriter w = new BinaryWriter(fs);
 			w.Write( new char[]{'R','I','F','F'} );	// 	<00> 'RIFF'
-			w.Write( (int)0  );						// <04> Size (filled when stop)
+			w.Write( 0 );							// <04> Size (filled when stop)
 			w.Write( new char[] { 'W','A','V','E','f','m','t',' '} );	// <08> - <23'WAVEfmt '> Header
-			w.Write( (int)16 );							//<16-19>
+			w.Write( 16 );							//<16-19>
 			w.Write((short)1);							//<20-21>
 			w.Write((short)Channels);					//<22-23>
 			w.Write(SampleRate);						//<24-27>
@@ -489,7 +489,7 @@ namespace Concerto
 			w.Write((short)Resolution);					//<34-35>
 			
 			w.Write( new char[]{'d','a','t','a'} );		//<36-39> 
-			w.Write( (int)0 );							//<40-43>
+			w.Write( 0 );							//<40-43>
 			
 			w.Close();
 			fs.Close();
@@ -748,7 +748,7 @@ namespace Concerto
 			int bytesPerSample = Resolution/8;
 			int strip = bytesPerSample * Channels;
 			
-            byte[] converted = new byte[2];
+            byte[] converted;
 			
 			float leftVol = LeftVolume * overallVolume;
 			float rightVol = RightVolume * overallVolume;
@@ -774,7 +774,7 @@ namespace Concerto
 			int bytesPerSample = Resolution/8;
 			int strip = bytesPerSample * Channels;
 			
-            byte[] converted = new byte[2];
+            byte[] converted;
 
 			float leftVol = LeftVolume * overallVolume;
 			float rightVol = RightVolume * overallVolume;

@@ -178,9 +178,8 @@ namespace Concerto
         /// </summary>
         private string toShortFileName(string path)
         {
-            int id = path.LastIndexOf("\\");            
             path = System.IO.Path.GetFileName(path);
-            id = path.LastIndexOf(".");
+            int id = path.LastIndexOf(".");
             path = path.Substring(0, id);
             return path;            
         }

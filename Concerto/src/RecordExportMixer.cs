@@ -87,8 +87,8 @@ namespace Concerto
         {
             pDeviceID = pid;
         }
-        public void setSoloVol(float v) { soloVolume = 1f * v; }
-        public void setOrchVol(float v) { orcVolume = 1f * v; }
+        public void setSoloVol(float v) { soloVolume = v; }
+        public void setOrchVol(float v) { orcVolume = v; }
 
         public void PlayFrom(float t)
         {
@@ -197,17 +197,17 @@ namespace Concerto
             System.IO.BinaryWriter bw = new System.IO.BinaryWriter(fs);
             // BinaryWriter uses UTF-8 by default, so these ASCII tags take one byte per char.
             bw.Write(new char[] { 'R', 'I', 'F', 'F' });
-            bw.Write((int)(0));
+            bw.Write(0);
             bw.Write(new char[] { 'W', 'A', 'V', 'E', 'f', 'm', 't', ' ' });
-            bw.Write((int)(16));
+            bw.Write(16);
             bw.Write((short)(1));
             bw.Write((short)(Channels));
-            bw.Write((int)(SampleRate));
-            bw.Write((int)(SampleRate * Resolution * Channels / 8));
+            bw.Write(SampleRate);
+            bw.Write(SampleRate * Resolution * Channels / 8);
             bw.Write((short)(Resolution * Channels / 8));
             bw.Write((short)(Resolution));
             bw.Write(new char[] { 'd', 'a', 't', 'a' });
-            bw.Write((int)(0));
+            bw.Write(0);
             // Export always starts at frame 0. The playback position is restored afterwards.
             int tempcnt = playCnt;
             playCnt = 0;
@@ -246,7 +246,7 @@ namespace Concerto
         {
             int i;
             int sampleSize = Resolution / 8 * Channels;
-            byte[] tmp = new byte[2];
+            byte[] tmp;
 
             // overallVolume is private and never reassigned here, so only LeftVolume and
             // RightVolume scale the channels.

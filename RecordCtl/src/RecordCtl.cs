@@ -118,8 +118,7 @@ namespace Concerto
             ((WaveIn)m_waveIn).DeviceNumber = deviceNumber;
             m_waveIn.WaveFormat = new WaveFormat(44100, 2);
 
-            string folder = takeFolder;
-            Directory.CreateDirectory(folder);
+            Directory.CreateDirectory(takeFolder);
             string fileName = "m.temp";
             bool repeat = true;
             int tries = 0;
@@ -130,7 +129,7 @@ namespace Concerto
                 try
                 {
                     m_writer = new WaveFileWriter(
-                        Path.Combine(folder, fileName),
+                        Path.Combine(takeFolder, fileName),
                         m_waveIn.WaveFormat);
                     repeat = false;
                 }
@@ -405,8 +404,8 @@ namespace Concerto
                         File.Delete(sfd.FileName.Substring(0,sfd.FileName.Length-4)+".orc.wav");
                     }
                     catch { }
-                    File.Move(Path.Combine(Path.Combine(Path.GetTempPath(), "SmartSoloist"), "m.temp"), sfd.FileName);
-                    File.Move(Path.Combine(Path.Combine(Path.GetTempPath(), "SmartSoloist"), "o.temp"), sfd.FileName.Substring(0,sfd.FileName.Length-4)+".orc.wav");
+                    File.Move(Path.Combine(RecordCtl.takeFolder, "m.temp"), sfd.FileName);
+                    File.Move(Path.Combine(RecordCtl.takeFolder, "o.temp"), sfd.FileName.Substring(0,sfd.FileName.Length-4)+".orc.wav");
                 }
 
             }
@@ -419,12 +418,12 @@ namespace Concerto
             wmp.controls.stop();
             try
             {
-                File.Delete(Path.Combine(Path.Combine(Path.GetTempPath(), "SmartSoloist"), "m.temp"));
+                File.Delete(Path.Combine(RecordCtl.takeFolder, "m.temp"));
             }
             catch { }
             try
             {
-                File.Delete(Path.Combine(Path.Combine(Path.GetTempPath(), "SmartSoloist"), "o.temp"));
+                File.Delete(Path.Combine(RecordCtl.takeFolder, "o.temp"));
             }
             catch { }
             Close();
